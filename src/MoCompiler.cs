@@ -24,6 +24,8 @@ namespace Melberen.Localization.Overrides
                 originals[i] = Encoding.UTF8.GetBytes(key);
                 translations[i] = Encoding.UTF8.GetBytes(string.Join("\x00", entry.MsgStrs.ToArray()));
             }
+            // The originals table is kept in ascending byte order; translations follow their originals.
+            Array.Sort(originals, translations, new ByteOrder());
 
             const int headerSize = 28;   // magic(4)+revision(4)+n_entries(4)+orig_off(4)+trans_off(4)+hash_n(4)+hash_off(4)
             int origTableOff = headerSize;
@@ -57,6 +59,22 @@ namespace Melberen.Localization.Overrides
 
                 w.Flush();
                 return ms.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Orders UTF-8 keys by their bytes, as readers of the .mo format expect.
+        /// </summary>
+        private sealed class ByteOrder : IComparer<byte[]>
+        {
+            public int Compare(byte[] a, byte[] b)
+            {
+                int n = Math.Min(a.Length, b.Length);
+                for (int i = 0; i < n; i++)
+                {
+                    if (a[i] != b[i]) return a[i] - b[i];
+                }
+                return a.Length - b.Length;
             }
         }
     }

@@ -22,5 +22,18 @@ namespace Melberen.Localization.Overrides.Tests
             Assert.Equal("menu\x04%d file\0%d files", pair.Key);
             Assert.Equal("un\0plusieurs", pair.Value);
         }
+
+        [Fact]
+        public void SortsOriginalsByTheirUtf8BytesWithTranslationsBeside()
+        {
+            var entries = PoParser.Parse(
+                "msgid \"Quit\"\nmsgstr \"q\"\nmsgctxt \"menu\"\nmsgid \"Quit\"\nmsgstr \"m\"\nmsgid \"\U0001F600\"\nmsgstr \"e\"\n" +
+                "msgid \"\uFF21\"\nmsgstr \"f\"\nmsgid \"New Game\"\nmsgstr \"n\"\n");
+
+            var pairs = MoReader.Read(MoCompiler.Compile(entries));
+
+            Assert.Equal(new[] { "New Game=n", "Quit=q", "menu\x04Quit=m", "\uFF21=f", "\U0001F600=e" },
+                pairs.ConvertAll(p => p.Key + "=" + p.Value));
+        }
     }
 }
