@@ -35,7 +35,7 @@ namespace Melberen.Localization.Overrides
             using (var ms = new MemoryStream())
             using (var w = new BinaryWriter(ms))
             {
-                w.Write((uint)0x950412DEu);          // magic
+                w.Write(0x950412DEu);                // magic
                 w.Write((uint)0);                     // major_rev=0, minor_rev=0
                 w.Write((uint)n);
                 w.Write((uint)origTableOff);
