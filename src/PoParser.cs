@@ -65,8 +65,7 @@ namespace Melberen.Localization.Overrides
                     // A plural slot can never lie beyond the size of the catalog text itself.
                     if (idx < 0 || idx > poText.Length)
                         throw new FormatException("Plural index out of range: " + line);
-                    string qual = line.Substring(rb + 2);    // skip ']' + ' '
-                    string content = ReadQuoted(qual, lines, ref i);
+                    string content = ReadQuoted(line.Substring(rb + 2), lines, ref i);    // skip ']' + ' '
                     while (current.MsgStrs.Count <= idx) { current.MsgStrs.Add(""); }
                     current.MsgStrs[idx] = content;
                     continue;
@@ -116,7 +115,7 @@ namespace Melberen.Localization.Overrides
         private static void AppendQuotedLine(StringBuilder sb, string quotedLine)
         {
             if (quotedLine.Length < 2 || quotedLine[0] != '"' || quotedLine[quotedLine.Length - 1] != '"')
-                throw new System.FormatException("Malformed .po quoted string: " + quotedLine);
+                throw new FormatException("Malformed .po quoted string: " + quotedLine);
             string inner = quotedLine.Substring(1, quotedLine.Length - 2);
 
             // Un-escape \n \t \r \" \\ — standard `.po` escapes.
