@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace Melberen.Localization.Overrides
 {
     /// <summary>
-    /// Parse a `.po` (POSIX catalog) plain-text file into `PoEntry` records.
+    /// Parse a gettext `.po` (Portable Object) plain-text file into `PoEntry` records.
     /// 
     /// CATALOG CONTENT RULES:
     ///   - `msgstr[N]` lines map into `MsgStrs[N]` per zero-indexed plural slot.
